@@ -145,7 +145,7 @@ public class FirmwareUpdate : MonoBehaviour
                     API_Table.bFirmwareDowngradePossiblyHappened = true;
 
                     // Flag Update.cs to close the firmware update modal
-                    API_Table.bNeedToCloseFWUpdate = true;
+                    UpdateSystem.bFirmwareUpdateComplete = true;
                 }
             }
         }
@@ -209,7 +209,7 @@ public class FirmwareUpdate : MonoBehaviour
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
             string ApiName = "ApogeeVersions.manifest";
-            string ServerPath = "https://updates.example/apogee_fw";
+            string ServerPath = AIDSettings.sFirmwareServerPath;
 
             string destination = Path.Combine(Application.persistentDataPath, "AID/Products/Apogee/" + ApiName);
 
@@ -340,7 +340,7 @@ public class FirmwareUpdate : MonoBehaviour
         API_Table.Apogee = new Product()
         {
             DisplayName = "Apogee",
-            ServerPath = "https://updates.example/apogee_fw",
+            ServerPath = AIDSettings.sFirmwareServerPath,
             Version = firmwareVersion,
             TempPath = "AID/Products/Apogee",
             ManifestName = "Apogee.manifest",
