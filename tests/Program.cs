@@ -1,8 +1,13 @@
-// Starts the example as the program does, anew for each test; the scripts share static state, so tests run one at a time
+// Runs each test in a load context of its own, so that it starts with every static of the program, the engine
+// and the unit as at launch, and starts the example as the program does; tests run one at a time
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -14,23 +19,38 @@ public static class Program
     public static string sDataPath => Path.Combine(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), "QualeLin", "Apogee Intelligent Dashboard");
     public static string sServer = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/apogee_fw"));
 
-    //A new machine: an empty user folder, and the settings file if one is given
-    public static void NewMachine(string sSettings = null)
+    class FreshContext : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name) => name.Name is "Stubs" or "Assembly-CSharp" or "Example" or "Tests"
+            ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+    }
+
+    //Runs the calling test again in a fresh load context; false when it is already running in one
+    public static bool RunFresh(object test, [CallerMemberName] string sTest = "")
+    {
+        if (AssemblyLoadContext.GetLoadContext(test.GetType().Assembly) != AssemblyLoadContext.Default)
+            return false;
+        Type type = new FreshContext().LoadFromAssemblyPath(test.GetType().Assembly.Location).GetType(test.GetType().FullName);
+        try { type.GetMethod(sTest).Invoke(Activator.CreateInstance(type), null); }
+        catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        return true;
+    }
+
+    //Start on a new machine, with the settings file if one is given
+    public static void Start(string sSettings = null)
     {
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("aid").FullName);
         Directory.CreateDirectory(sDataPath);
         if (sSettings != null)
             File.WriteAllText(Path.Combine(sDataPath, "AIDSettings.json"), sSettings);
+        Dashboard.Start();
     }
 
-    //Quit, put every static of the program, the engine and the unit back as at launch, and start the example
-    public static void Start()
+    //Quit and start again on the same machine
+    public static void Restart()
     {
         foreach (GameObject go in GameObject.all.Where(g => g.parent == null).ToList())
             UnityEngine.Object.Destroy(go);
-        foreach (Type type in typeof(API_Table).Assembly.GetTypes().Concat(typeof(Player).Assembly.GetTypes()))
-            if (!type.IsGenericTypeDefinition)
-                type.TypeInitializer?.Invoke(null, null);
         Dashboard.Start();
     }
 

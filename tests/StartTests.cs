@@ -11,8 +11,8 @@ public class StartTests
     [Fact]
     public void StartWritesTheInstallLocationLoadsTheSettingsKeepsEntryPointAndDisarms()
     {
-        NewMachine("{\"bHideIntroVideo\": true}");
-        Start();
+        if (RunFresh(this)) return;
+        Start("{\"bHideIntroVideo\": true}");
 
         Assert.Equal(Application.dataPath, (string)JObject.Parse(File.ReadAllText(Path.Combine(sDataPath, "AIDLocationData.json")))["Location"]);
         Assert.True(AIDSettings.bHideIntroVideo);
