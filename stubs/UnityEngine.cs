@@ -144,7 +144,7 @@ namespace UnityEngine
             if (activeInHierarchy != bWasActive) Activate(value);
         }
 
-        //Runs Awake (the first time), OnEnable or OnDisable on the scripts here and below
+        //Runs Awake (the first time), OnEnable or OnDisable on the scripts here and below; deactivating stops their coroutines
         internal void Activate(bool bActive)
         {
             foreach (Behaviour b in components.OfType<Behaviour>().ToList())
@@ -156,6 +156,8 @@ namespace UnityEngine
                     b.Call("Awake");
                 }
                 b.Call(bActive ? "OnEnable" : "OnDisable");
+                if (!bActive)
+                    Player.coroutines.RemoveAll(c => c.owner == b);
             }
             foreach (GameObject child in Children())
                 if (child.activeSelf) child.Activate(bActive);
@@ -197,7 +199,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void StartCoroutine(IEnumerator routine) => Player.Step(routine);
+        public void StartCoroutine(IEnumerator routine) => Player.Step((this, routine, 0));
     }
 
     public class WaitForSeconds
@@ -227,7 +229,7 @@ namespace UnityEngine
     //The player loop: the host registers its scene loaders and runs frames
     public static class Player
     {
-        static List<(IEnumerator routine, float fResumeAt)> coroutines = new List<(IEnumerator, float)>();
+        internal static List<(Behaviour owner, IEnumerator routine, float fResumeAt)> coroutines = new List<(Behaviour, IEnumerator, float)>();
 
         //Makes persistentDataPath, as Unity does on start, and loads scene 0
         public static void Start(params Action[] sceneLoaders)
@@ -254,7 +256,7 @@ namespace UnityEngine
                 if (Time.time >= c.fResumeAt)
                 {
                     coroutines.Remove(c);
-                    Step(c.routine);
+                    Step(c);
                 }
             SceneManager.LoadRequested();
         }
@@ -266,11 +268,11 @@ namespace UnityEngine
         }
 
         //Runs a coroutine to its next yield and keeps it until that wait is over
-        internal static void Step(IEnumerator routine)
+        internal static void Step((Behaviour owner, IEnumerator routine, float fResumeAt) c)
         {
             try
             {
-                if (routine.MoveNext()) coroutines.Add((routine, Time.time + ((routine.Current as WaitForSeconds)?.fSeconds ?? 0)));
+                if (c.routine.MoveNext()) coroutines.Add((c.owner, c.routine, Time.time + ((c.routine.Current as WaitForSeconds)?.fSeconds ?? 0)));
             }
             catch (Exception e) { Debug.Log(e); }
         }
