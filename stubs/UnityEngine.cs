@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer }
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public record struct Color(float r, float g, float b, float a);
     public record struct Color32(byte r, byte g, byte b, byte a)
@@ -119,7 +119,7 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (parent == null || parent.activeInHierarchy);
-        public List<GameObject> Children() => all.Where(g => g.parent == this).ToList();
+        internal List<GameObject> Children() => all.Where(g => g.parent == this).ToList();
 
         public static GameObject Find(string name) => all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
