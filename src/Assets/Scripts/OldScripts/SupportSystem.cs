@@ -215,9 +215,9 @@ public class SupportSystem : MonoBehaviour
             List<FileInfo> files = directoryInfo.GetFiles("*.log", SearchOption.AllDirectories).OrderByDescending(f => f.LastWriteTime).ToList(); //Collect all the log files (not anymore, but always sorted in descending order)
             if (directoryInfo.GetFiles().Length > 1) //Check that there's more than onmly one file - don't want to delete the last generatored log (some drivers may freeze if we try to clear all of them)
             {
-                for (int writeTime = 1/*Not zero - leave the most recently generated log - some BT devices don't seem to like the containing folder to be empty*/; writeTime < files.Count; writeTime++)
+                for (int iFile = 1/*Not zero - leave the most recently generated log - some BT devices don't seem to like the containing folder to be empty*/; iFile < files.Count; iFile++)
                 {
-                    files[writeTime].Delete(); //Clear all the logs in the log actively used
+                    files[iFile].Delete(); //Clear all the logs in the log actively used
                 }
             }
             Debug.Log("VS Logs Cleared, except for most recent/active one.");
