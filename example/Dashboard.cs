@@ -181,6 +181,7 @@ public static class Dashboard
         throw new MissingMemberException(sName, sMember);
     }
 
+    //A typed value: a string or an enum name as it is, else JSON
     static object ParseValue(Type type, string sValue)
     {
         if (type == typeof(string))

@@ -128,17 +128,20 @@ namespace Apogee.Comms
             primaryLogDirectory.CreateSubdirectory(sSubmittedLogsFilePath);
         }
 
+        //File name of this run's Apogee log
         public string GetApogeeLogName()
         {
             return sApogeeLogName;
         }
 
+        //Disarm the unit
         public void Disarm()
         {
             if (Send("Disarm"))
                 ApogeeUnit.bArmed = false;
         }
 
+        //Set the unit right or left handed
         public void SendHandedness(bool bRightHanded)
         {
             if (Send("Handedness " + (bRightHanded ? "RIGHT" : "LEFT")))

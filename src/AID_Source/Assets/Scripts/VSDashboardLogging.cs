@@ -30,11 +30,13 @@ namespace VSDashboardLogs
                 Debug.Log(sLine);
         }
 
+        //File name of this run's dashboard log
         public string GetCurrentVSDashboardLogName()
         {
             return sLogName;
         }
 
+        //Everything written to this run's dashboard log
         public string GetCurrentVSDsahboardLogContents()
         {
             return File.Exists(sLogFile) ? File.ReadAllText(sLogFile) : "";
