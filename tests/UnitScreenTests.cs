@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Program;
 
-//The jobs that go through ApogeeComms to the unit: handedness, IR panels, lighting, connection, controls, tools menu
-public class UnitJobTests
+//The screens that read or drive the unit through ApogeeComms: handedness, IR panels, lighting, connection, controls, tools menu
+public class UnitScreenTests
 {
     static string ApogeeLog() => File.ReadAllText(Directory.GetFiles(Path.Combine(ApogeeComms.primaryLogDirectory.FullName, ApogeeComms.sApogeeLogFilePath)).Single());
 
